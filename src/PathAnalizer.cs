@@ -243,8 +243,8 @@ public partial class PathAnalizer : MonoBehaviour
         i = 0;
         change_direction = false;
 
-        // The open list can never grow past points.Length - 10 entries, which also bounds the loop
-        // when the target is unreachable.
+        // The open list holds at most one entry per semaphore, so this bound is not reached: an
+        // unreachable target ends the search once no unvisited entry is left.
         int limitSearch = points.Length - 10;
         
         int lowest_index = 0;
@@ -264,10 +264,17 @@ public partial class PathAnalizer : MonoBehaviour
                     lowWeightIndex = j;
                     best_dist = pathfind_point_weight[semaphore[pathfind_point_num[j]]];
                 }
-                if (pathfind_point_visited[semaphore[pathfind_point_num[j]]] && j == lowest_index + 1 && pathfind_point_visited[semaphore[pathfind_point_num[0]]])
+                if (pathfind_point_visited[semaphore[pathfind_point_num[j]]] && j == lowest_index + 1 && pathfind_point_visited[semaphore[pathfind_point_num[lowest_index]]])
                 {
                     lowest_index = j + 1;
                 }
+            }
+            if (best_dist == float.MaxValue)
+            {
+                if (dt != null)
+                    dt.routeFailedToLoad = true;
+                pathfind_running = false;
+                yield break;
             }
             point = pathfind_point_num[lowWeightIndex];
             train_dir = pathfind_train_direction[semaphore[point]];
@@ -407,11 +414,11 @@ public partial class PathAnalizer : MonoBehaviour
                     if (i == sortingHillPoint || checkoccupation_by_blocker(semaphore_prev_block_point[semaphore[point]][jj_b]))
                         total_weight *= notGoHereMult;
                     
-                    // The side rules are mirrored from the forward loop because the block point
-                    // lists are mirrored here.
-                    if (i == semPointAheadEnd && semaphore_prev_block_point[semaphore[point]][jj_b] != get_next_point(i, 1))
+                    // The same side rules as in the forward loop: the block point tells the side
+                    // from which the end semaphore is entered.
+                    if (i == semPointAheadEnd && semaphore_prev_block_point[semaphore[point]][jj_b] == get_next_point(i, 1))
                         total_weight *= notGoHereMult;
-                    if (i == semPointBehindEnd && semaphore_prev_block_point[semaphore[point]][jj_b] == get_next_point(i, 1))
+                    if (i == semPointBehindEnd && semaphore_prev_block_point[semaphore[point]][jj_b] != get_next_point(i, 1))
                         total_weight *= notGoHereMult;
 
                     if (change_direction)
@@ -526,7 +533,7 @@ public partial class PathAnalizer : MonoBehaviour
         List<int> points_to_skip_after_reverse = new List<int>();
         // First pass backward from the end. It counts the route length and builds a reversal spur
         // wherever the step needs a change of direction.
-        do
+        while ((point != semPointAhead || startPointNotUse == 1) && (point != semPointBehind || startPointNotUse == -1))
         {
             count++;
             last_index = point;
@@ -582,7 +589,7 @@ public partial class PathAnalizer : MonoBehaviour
                 yield return null;
             }
             change_direction = pathfind_change_direction[semaphore[point]];
-        } while ((point != semPointAhead || startPointNotUse == 1) && (point != semPointBehind || startPointNotUse == -1));
+        }
         count++;
         yield return null;
 
