@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-///-10 - point only for AI
+// -10 - point only for AI
 // -2 - block signal
 // -1 - semaphore
 // 1 - station beginning
@@ -73,7 +73,7 @@ public partial class PathAnalizer : MonoBehaviour
         ColorUtility.TryParseHtmlString("#5C3B00", out semaphore_mark_color);
         path_of_target_highlight_helper.GetComponentInChildren<Renderer>().material.SetColor("_TintColor", semaphore_mark_color);
 
-        path_of_repair_highlight_helper = GameObject.Find("path_of_repair_highlight_helper").GetComponent<path_highlight>();;
+        path_of_repair_highlight_helper = GameObject.Find("path_of_repair_highlight_helper").GetComponent<path_highlight>();
         ColorUtility.TryParseHtmlString("#FF0000", out semaphore_mark_color);
         path_of_repair_highlight_helper.GetComponentInChildren<Renderer>().material.SetColor("_TintColor", semaphore_mark_color);
 
@@ -166,7 +166,6 @@ public partial class PathAnalizer : MonoBehaviour
         {
             pathfind_point_weight[u] = float.MaxValue;
             pathfind_point_visited[u] = false;
-            pathfind_point_added[u] = false;
             pathfind_point_added[u] = false;
         }
 
@@ -387,7 +386,7 @@ public partial class PathAnalizer : MonoBehaviour
 
 
                     dist = Vector3.Distance(points[i], points[point]);
-                    total_weight = dist * (indirectWayWeightMultiplier);
+                    total_weight = dist * indirectWayWeightMultiplier;
 
                     if (jj_b != 0)
                         total_weight *= pathChangeWeightMultiplier;
@@ -634,7 +633,7 @@ public partial class PathAnalizer : MonoBehaviour
                     if (j != add_points_to_change_direction_points[semaphore[point]].Length - 1)
                     {
                         route.block_point_number[z] = 0;
-                        route.forward_direction[z] = semaphore_next[semaphore[route.point[z]]][0] == add_points_to_change_direction_points[semaphore[point]][j + 1] ? false : true;
+                        route.forward_direction[z] = semaphore_next[semaphore[route.point[z]]][0] != add_points_to_change_direction_points[semaphore[point]][j + 1];
                         route.point_to_reserve[z] = semaphore_next[semaphore[route.point[z]]][0] == add_points_to_change_direction_points[semaphore[point]][j + 1] ? get_next_point(add_points_to_change_direction_points[semaphore[point]][j + 1], -1) :
                                                                                                                                                                      get_next_point(add_points_to_change_direction_points[semaphore[point]][j + 1], 1);
                     }
