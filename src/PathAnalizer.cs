@@ -137,8 +137,8 @@ public partial class PathAnalizer : MonoBehaviour
         pathfind_running = true;
 
         int sortingHillPoint = -1;
-        int jj;
-        int jj_b;
+        int point_to_reserve;
+        int block_point_number;
         int i;
         // start analyse
         int pointsChecked = 2;
@@ -280,18 +280,18 @@ public partial class PathAnalizer : MonoBehaviour
 
             pathfind_point_visited[semaphore[pathfind_point_num[lowWeightIndex]]] = true;
 
-            // Forward neighbours. Index 0 is the straight continuation; any other branch is scaled
+            // Forward neighbours. Block point number 0 is the straight way; any other is scaled
             // by pathChangeWeightMultiplier.
-            for (jj_b = 0; jj_b < semaphore_next_block_point[semaphore[point]].Length; jj_b++)
+            for (block_point_number = 0; block_point_number < semaphore_next_block_point[semaphore[point]].Length; block_point_number++)
             {
-                i = semaphore_next[semaphore[point]][jj_b];
+                i = semaphore_next[semaphore[point]][block_point_number];
                 if (station_border[i] != -10)
                 {
                     // When electricity is checked, unpowered neighbours are skipped entirely
                     // rather than penalised.
                     if (checkElectricity && electricity[i] < 0.5f)
                             continue;
-                    jj = get_next_point(point, 1);
+                    point_to_reserve = get_next_point(point, 1);
 
                     if (!pathfind_point_added[semaphore[i]])
                     {
@@ -303,26 +303,26 @@ public partial class PathAnalizer : MonoBehaviour
                     dist = Vector3.Distance(points[i], points[point]);
                     total_weight = dist;
 
-                    if (jj_b != 0)
+                    if (block_point_number != 0)
                         total_weight *= pathChangeWeightMultiplier;
 
                     change_direction = false;
 
                     prev_point = pathfind_point_came_from[semaphore[point]];
-                    // The step reverses the train if the exit block point jj differs from the
-                    // block point the train arrived through. A reversal costs
+                    // The step reverses the train if the exit block point, point_to_reserve,
+                    // differs from the block point the train arrived through. A reversal costs
                     // fromDirectToIncdirectChangeWeightMultiplier and flips the tracked train
                     // direction.
                     if (pathfind_forward_direction[semaphore[point]])
                     {
-                        if (semaphore_next_block_point[semaphore[prev_point]][pathfind_block_point_number[semaphore[point]]] != jj)
+                        if (semaphore_next_block_point[semaphore[prev_point]][pathfind_block_point_number[semaphore[point]]] != point_to_reserve)
                         {   
                             total_weight *= fromDirectToIncdirectChangeWeightMultiplier;
                             change_direction = true;
                         }
                     }
                     else
-                    if (semaphore_prev_block_point[semaphore[prev_point]][pathfind_block_point_number[semaphore[point]]] != jj)
+                    if (semaphore_prev_block_point[semaphore[prev_point]][pathfind_block_point_number[semaphore[point]]] != point_to_reserve)
                     {  
                         total_weight *= fromDirectToIncdirectChangeWeightMultiplier;
                         change_direction = true;    
@@ -331,13 +331,13 @@ public partial class PathAnalizer : MonoBehaviour
                     // Blocked blocks and the sorting-hill point are penalised by notGoHereMult
                     // rather than removed, so a route can still be found through them as a last
                     // resort.
-                    if (i == sortingHillPoint || checkoccupation_by_blocker(semaphore_next_block_point[semaphore[point]][jj_b]))
+                    if (i == sortingHillPoint || checkoccupation_by_blocker(semaphore_next_block_point[semaphore[point]][block_point_number]))
                         total_weight *= notGoHereMult;
                     // Entering an end semaphore from the wrong side is penalised, so the route
                     // arrives with the end span between the two end semaphores.
-                    if (i == semPointAheadEnd && semaphore_next_block_point[semaphore[point]][jj_b] == get_next_point(i, 1))
+                    if (i == semPointAheadEnd && semaphore_next_block_point[semaphore[point]][block_point_number] == get_next_point(i, 1))
                         total_weight *= notGoHereMult;
-                    if (i == semPointBehindEnd && semaphore_next_block_point[semaphore[point]][jj_b] != get_next_point(i, 1))
+                    if (i == semPointBehindEnd && semaphore_next_block_point[semaphore[point]][block_point_number] != get_next_point(i, 1))
                         total_weight *= notGoHereMult;
 
                     if (change_direction)
@@ -356,11 +356,11 @@ public partial class PathAnalizer : MonoBehaviour
                     {
                         pathfind_point_weight[semaphore[i]] = total_weight;
                         pathfind_point_came_from[semaphore[i]] = point;
-                        pathfind_point_to_reserve[semaphore[i]] = jj;
-                        pathfind_block_point_number[semaphore[i]] = jj_b;
+                        pathfind_point_to_reserve[semaphore[i]] = point_to_reserve;
+                        pathfind_block_point_number[semaphore[i]] = block_point_number;
                         pathfind_forward_direction[semaphore[i]] = true;
                         pathfind_change_direction[semaphore[i]] = change_direction;
-                        pathfind_increment_change[semaphore[i]] = semaphore_increment_change_next[semaphore[point]][jj_b];
+                        pathfind_increment_change[semaphore[i]] = semaphore_increment_change_next[semaphore[point]][block_point_number];
                         pathfind_train_direction[semaphore[i]] = train_dir;
                     }
                 }
@@ -368,14 +368,14 @@ public partial class PathAnalizer : MonoBehaviour
 
             // Backward neighbours. Distance is scaled by indirectWayWeightMultiplier before any
             // other factor.
-            for (jj_b = 0; jj_b < semaphore_prev_block_point[semaphore[point]].Length; jj_b++)
+            for (block_point_number = 0; block_point_number < semaphore_prev_block_point[semaphore[point]].Length; block_point_number++)
             {
-                i = semaphore_prev[semaphore[point]][jj_b];
+                i = semaphore_prev[semaphore[point]][block_point_number];
                 if (station_border[i] != -10)
                 {
                     if (checkElectricity && electricity[i] < 0.5f)
                             continue;
-                    jj = get_next_point(point, -1);
+                    point_to_reserve = get_next_point(point, -1);
 
                     if (!pathfind_point_added[semaphore[i]])
                     {
@@ -388,7 +388,7 @@ public partial class PathAnalizer : MonoBehaviour
                     dist = Vector3.Distance(points[i], points[point]);
                     total_weight = dist * indirectWayWeightMultiplier;
 
-                    if (jj_b != 0)
+                    if (block_point_number != 0)
                         total_weight *= pathChangeWeightMultiplier;
 
                     change_direction = false;
@@ -396,28 +396,28 @@ public partial class PathAnalizer : MonoBehaviour
                     prev_point = pathfind_point_came_from[semaphore[point]];
                     if (pathfind_forward_direction[semaphore[point]])
                     {
-                        if (semaphore_next_block_point[semaphore[prev_point]][pathfind_block_point_number[semaphore[point]]] != jj)
+                        if (semaphore_next_block_point[semaphore[prev_point]][pathfind_block_point_number[semaphore[point]]] != point_to_reserve)
                         {
                             total_weight *= fromDirectToIncdirectChangeWeightMultiplier;
                             change_direction = true;
                         }
                     }
                     else
-                    if (semaphore_prev_block_point[semaphore[prev_point]][pathfind_block_point_number[semaphore[point]]] != jj)
+                    if (semaphore_prev_block_point[semaphore[prev_point]][pathfind_block_point_number[semaphore[point]]] != point_to_reserve)
                     {
                         total_weight *= fromDirectToIncdirectChangeWeightMultiplier;
                         change_direction = true;
                     }
 
                     
-                    if (i == sortingHillPoint || checkoccupation_by_blocker(semaphore_prev_block_point[semaphore[point]][jj_b]))
+                    if (i == sortingHillPoint || checkoccupation_by_blocker(semaphore_prev_block_point[semaphore[point]][block_point_number]))
                         total_weight *= notGoHereMult;
                     
                     // The same side rules as in the forward loop: the block point tells the side
                     // from which the end semaphore is entered.
-                    if (i == semPointAheadEnd && semaphore_prev_block_point[semaphore[point]][jj_b] == get_next_point(i, 1))
+                    if (i == semPointAheadEnd && semaphore_prev_block_point[semaphore[point]][block_point_number] == get_next_point(i, 1))
                         total_weight *= notGoHereMult;
-                    if (i == semPointBehindEnd && semaphore_prev_block_point[semaphore[point]][jj_b] != get_next_point(i, 1))
+                    if (i == semPointBehindEnd && semaphore_prev_block_point[semaphore[point]][block_point_number] != get_next_point(i, 1))
                         total_weight *= notGoHereMult;
 
                     if (change_direction)
@@ -433,11 +433,11 @@ public partial class PathAnalizer : MonoBehaviour
                     {
                         pathfind_point_weight[semaphore[i]] = total_weight;
                         pathfind_point_came_from[semaphore[i]] = point;
-                        pathfind_point_to_reserve[semaphore[i]] = jj;
-                        pathfind_block_point_number[semaphore[i]] = jj_b;
+                        pathfind_point_to_reserve[semaphore[i]] = point_to_reserve;
+                        pathfind_block_point_number[semaphore[i]] = block_point_number;
                         pathfind_forward_direction[semaphore[i]] = false;
                         pathfind_change_direction[semaphore[i]] = change_direction;
-                        pathfind_increment_change[semaphore[i]] = semaphore_increment_change_prev[semaphore[point]][jj_b];
+                        pathfind_increment_change[semaphore[i]] = semaphore_increment_change_prev[semaphore[point]][block_point_number];
                         pathfind_train_direction[semaphore[i]] = train_dir;
                     }
                 }
@@ -467,14 +467,14 @@ public partial class PathAnalizer : MonoBehaviour
                 }
                 else
                 {
-                    bool do_a = true;
+                    bool accept_station = true;
                     // Hump-yard paths of type 3 and stations next to AI-only points are not
                     // accepted as targets. The search then continues past them.
                     if (findStationType == 3 && ctrl.level_with_sorting_hill && isHumpYard(station_number[point][0] - 1, station_path_number[point][0] - 1))
-                        do_a = false;
+                        accept_station = false;
                     if (station_border[semaphore_next[semaphore[point]][0]] == -10 || station_border[semaphore_prev[semaphore[point]][0]] == -10)
-                        do_a = false;
-                    if (do_a)
+                        accept_station = false;
+                    if (accept_station)
                     {
                         endPos = points[point];
                         // The end span is set from the side the station was entered, so the
