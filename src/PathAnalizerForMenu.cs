@@ -33,7 +33,7 @@ using UnityEngine;
         Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
         Level_name = "level_menu";
         string a;
-        string[] b;
+        string[] fields;
         a = Level_name + "_path";
 
         var mem_stream = new MemoryStream(Encoding.UTF8.GetBytes(
@@ -61,29 +61,29 @@ using UnityEngine;
         for (int i = 0; i < points.Length; i++)
         {
             a = stream.ReadLine();
-            char[] data = { ':' };
-            b = a.Split(data);
-            points[i].Set(float.Parse(b[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(b[2], System.Globalization.CultureInfo.InvariantCulture),
-                float.Parse(b[3], System.Globalization.CultureInfo.InvariantCulture));
-            prev_point[i] = int.Parse(b[4]);
-            next_point[i] = int.Parse(b[5]);
-            is_switch[i] = int.Parse(b[6]);
-            points_path[i] = int.Parse(b[7]);
-            points_block[i] = int.Parse(b[8]);
-            semaphore[i] = int.Parse(b[9]);
+            char[] separator = { ':' };
+            fields = a.Split(separator);
+            points[i].Set(float.Parse(fields[1], CultureInfo.InvariantCulture), float.Parse(fields[2], CultureInfo.InvariantCulture),
+                float.Parse(fields[3], CultureInfo.InvariantCulture));
+            prev_point[i] = int.Parse(fields[4]);
+            next_point[i] = int.Parse(fields[5]);
+            is_switch[i] = int.Parse(fields[6]);
+            points_path[i] = int.Parse(fields[7]);
+            points_block[i] = int.Parse(fields[8]);
+            semaphore[i] = int.Parse(fields[9]);
             // Electricity is stored as an integer in the file.
-            electricity[i] = int.Parse(b[10]);
-            station_border[i] = int.Parse(b[11]);
+            electricity[i] = int.Parse(fields[10]);
+            station_border[i] = int.Parse(fields[11]);
             if (station_border[i] != 0)
             {
                 station_type[i] = new int[1];
                 station_side[i] = new int[1];
                 station_number[i] = new int[1];
                 station_path_number[i] = new int[1];
-                station_type[i][0] = int.Parse(b[12]);
-                station_side[i][0] = int.Parse(b[13]);
-                station_number[i][0] = int.Parse(b[14]);
-                station_path_number[i][0] = int.Parse(b[15]);
+                station_type[i][0] = int.Parse(fields[12]);
+                station_side[i][0] = int.Parse(fields[13]);
+                station_number[i][0] = int.Parse(fields[14]);
+                station_path_number[i][0] = int.Parse(fields[15]);
             }
             else
             {
